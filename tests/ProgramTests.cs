@@ -115,7 +115,7 @@ namespace NAV.Tests
             RegistryKey key = Run("Function", "AES", "AESString", Encrypt(plainText, "0123456789abcdef"), "AESKey", aesKey);
 
             Assert.Equal("NOT", key.GetValue("AESDecode"));
-            Assert.NotEqual("", key.GetValue("AESError"));
+            Assert.NotEmpty((string)key.GetValue("AESError"));
         }
 
         [Fact]
