@@ -202,8 +202,14 @@ namespace NAV
         {
             FileStream fs = File.Open(FileName, FileMode.Open, FileAccess.Read);
             byte[] Buffer = new byte[fs.Length];
-            // A single Read is assumed to fill the buffer; its return value is not checked.
-            fs.Read(Buffer, 0, (int)fs.Length);
+            // Read may return fewer bytes than asked for, so it is called until the buffer is
+            // full; a file that ends first throws instead of leaving zeros in the buffer.
+            for (int Offset = 0, Count; Offset < Buffer.Length; Offset += Count)
+            {
+                Count = fs.Read(Buffer, Offset, Buffer.Length - Offset);
+                if (Count == 0)
+                    throw new EndOfStreamException();
+            }
             fs.Close();
             return Buffer;
         }
